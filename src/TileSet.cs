@@ -1,0 +1,9 @@
+public enum TileSet {
+    BAMBOO,
+    COINS,
+    CHARACTERS,
+    WINDS,
+    SEASONS,
+    DRAGONS,
+    FLOWERS
+}

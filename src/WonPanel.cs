@@ -337,7 +337,7 @@ public class WonPanel : MonoBehaviour
         txtScore.text = LocalizationManager.i.GetText("RES_SCORE") + " " + score;
 
         // Save into X class
-        tmp.levelTime = (Mathf.RoundToInt(time) < tmp.levelTime) ? Mathf.RoundToInt(time) : tmp.levelTime;
+        tmp.levelTime = (Mathf.RoundToInt(time) < tmp.levelTime || tmp.levelTime == 0) ? Mathf.RoundToInt(time) : tmp.levelTime;
         tmp.medal = (medal > tmp.medal) ? medal : tmp.medal;
         tmp.score = (score > tmp.score) ? score : tmp.score;
         X.i.SaveLevel(tmp);

@@ -53,6 +53,7 @@ namespace DG.Tweening {
 
         internal static Tween Make<T>(object target, Func<T> get, Action<T> set, T end, float duration, Func<T, T, float, T> lerp) {
             if (!runner) {
+                tweens.Clear();
                 var go = new GameObject("[DOTween]");
                 runner = go.AddComponent<Runner>();
                 UnityEngine.Object.DontDestroyOnLoad(go);

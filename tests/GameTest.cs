@@ -12,11 +12,13 @@ public abstract class GameTest {
     protected GameTest() {
         MenuManager.returnedFromGame = MenuManager.unlockLevel = MenuManager.showNativeRateUs = false;
         GameManager.selectedLevel = 0;
+        Application.persistentDataPath = prefs;
         Restart();
     }
 
     /* A new start of the program on the same saved progress */
     protected void Restart(int frames = 5) {
+        PlayerPrefs.Save();
         Host.Reset();
         Application.persistentDataPath = prefs;
         Scenes.Boot();

@@ -26,9 +26,7 @@ namespace UnityEngine {
     public class Sprite : Object { }
     public class AudioClip : Object { }
 
-    public class Texture2D : Object {
-        public Texture2D(int width, int height) { }
-    }
+    public class Texture2D : Object { }
 
     public class SpriteRenderer : Component {
         public Color color = Color.white;
@@ -89,9 +87,6 @@ namespace UnityEngine {
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute {

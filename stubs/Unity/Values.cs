@@ -5,12 +5,8 @@ namespace UnityEngine {
     public struct Vector2 {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public static Vector2 right => new Vector2(1, 0);
         public static Vector2 left => new Vector2(-1, 0);
-        public static Vector2 up => new Vector2(0, 1);
-        public static Vector2 down => new Vector2(0, -1);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -19,7 +15,6 @@ namespace UnityEngine {
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => a + (b - a) * t;
         public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
@@ -40,7 +35,6 @@ namespace UnityEngine {
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
         public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
     }
 
@@ -49,7 +43,6 @@ namespace UnityEngine {
         Vector3 euler;
         public static Quaternion identity => new Quaternion();
         public static Quaternion Euler(Vector3 e) => new Quaternion { euler = e };
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => new Vector3(Wrap(euler.x), Wrap(euler.y), Wrap(euler.z));
         static float Wrap(float a) => (a % 360 + 360) % 360;
     }
@@ -61,8 +54,6 @@ namespace UnityEngine {
         public static Color white => new Color(1, 1, 1);
         public static Color grey => new Color(.5f, .5f, .5f);
         public static Color clear => new Color(0, 0, 0, 0);
-        public static Color LerpUnclamped(Color x, Color y, float t) =>
-            new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
 
@@ -75,10 +66,7 @@ namespace UnityEngine {
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float SmoothStep(float from, float to, float t) {
             t = Clamp01(t);
             t = -2f * t * t * t + 3f * t * t;

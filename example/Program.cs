@@ -45,15 +45,7 @@ public static class Program {
                 Host.Key(Enum.Parse<KeyCode>(w[1], true));
                 break;
             case "drag":
-                float x1 = float.Parse(w[1], CultureInfo.InvariantCulture), x2 = float.Parse(w[2], CultureInfo.InvariantCulture), y = Screen.height / 2f;
-                Host.Touch(TouchPhase.Began, new Vector2(x1, y));
-                Host.Frames(1);
-                for (int i = 1; i <= 10; i++) {
-                    Host.Touch(TouchPhase.Moved, new Vector2(x1 + (x2 - x1) * i / 11f, y));
-                    Host.Frames(1);
-                }
-                Host.Touch(TouchPhase.Ended, new Vector2(x2, y));
-                Host.Frames(1);
+                Drag(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
                 break;
             case "focus":
                 Host.Broadcast("OnApplicationFocus", bool.Parse(w[1]));
@@ -68,6 +60,19 @@ public static class Program {
                 Console.WriteLine(Usage);
                 break;
         }
+    }
+
+    /* A touch dragged across the screen in 10 moves, then let go */
+    public static void Drag(float x1, float x2) {
+        float y = Screen.height / 2f;
+        Host.Touch(TouchPhase.Began, new Vector2(x1, y));
+        Host.Frames(1);
+        for (int i = 1; i <= 10; i++) {
+            Host.Touch(TouchPhase.Moved, new Vector2(x1 + (x2 - x1) * i / 11f, y));
+            Host.Frames(1);
+        }
+        Host.Touch(TouchPhase.Ended, new Vector2(x2, y));
+        Host.Frames(1);
     }
 
     static GameObject Find(string path) {

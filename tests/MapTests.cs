@@ -47,18 +47,6 @@ public class MapTests : GameTest {
         X.i.SaveFull(save);
     }
 
-    void Drag(float x1, float x2) {
-        float y = Screen.height / 2f;
-        Host.Touch(TouchPhase.Began, new Vector2(x1, y));
-        Host.Frames(1);
-        for (int i = 1; i <= 10; i++) {
-            Host.Touch(TouchPhase.Moved, new Vector2(x1 + (x2 - x1) * i / 11f, y));
-            Host.Frames(1);
-        }
-        Host.Touch(TouchPhase.Ended, new Vector2(x2, y));
-        Host.Frames(1);
-    }
-
     [Fact]
     public void ShopBuysEachToolAtItsPrice() {
         Tutorials(true, true, true);
@@ -272,19 +260,19 @@ public class MapTests : GameTest {
     [Fact]
     public void DragSnapsByDistanceAndDirection() {
         X.i.firstTutorialMenu = true;
-        Drag(1000, 310);
+        Program.Drag(1000, 310);
         Host.Frames(10);
         Assert.Equal(0f, Scroll.currentPosition, 3);
         Assert.True(Menu.secondScreenBlocker.activeSelf);
-        Drag(1000, 290);
+        Program.Drag(1000, 290);
         Host.Frames(10);
         Assert.Equal(19.2f, Scroll.transform.localPosition.x, 3);
         Assert.True(Menu.firstScreenBlocker.activeSelf);
         Assert.False(Menu.secondScreenBlocker.activeSelf);
-        Drag(0, 690);
+        Program.Drag(0, 690);
         Host.Frames(10);
         Assert.Equal(19.2f, Scroll.currentPosition, 3);
-        Drag(0, 710);
+        Program.Drag(0, 710);
         Host.Frames(10);
         Assert.Equal(0f, Scroll.currentPosition, 3);
         Assert.Equal(0f, Scroll.transform.localPosition.x, 3);
@@ -293,18 +281,18 @@ public class MapTests : GameTest {
     [Fact]
     public void InertiaStaysBetweenSecondAndLastScreen() {
         Scroll.SetPositionDirty(19.2f);
-        Drag(1900, 100);
+        Program.Drag(1900, 100);
         Assert.InRange(Scroll.transform.localPosition.x, 35f, 38f);
         Host.Frames(90);
         Assert.Equal(57.6f, Scroll.transform.localPosition.x, 3);
-        Drag(100, 1900);
+        Program.Drag(100, 1900);
         Host.Frames(90);
         Assert.Equal(19.2f, Scroll.transform.localPosition.x, 3);
     }
 
     [Fact]
     public void FirstSnapToLevelsShowsFirstTutorial() {
-        Drag(1920, 0);
+        Program.Drag(1920, 0);
         Host.Frames(10);
         Assert.True(Menu.tutorial.tutorialActive);
         Assert.True(X.i.firstTutorialMenu);

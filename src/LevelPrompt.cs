@@ -427,6 +427,9 @@ public class LevelPrompt : MonoBehaviour
 
     public void BuyShuffle()
     {
+        if (BUY_BLOCKED)
+            return;
+
         if (X.i.coins < 1000)
             return;
         if (!X.i.secondTutorial)

@@ -80,7 +80,7 @@ public class ParallaxScrolling : MonoBehaviour
 		dragLeftComplete = leftDragComplete;
 		dragRightComplete = rightDragComplete;
 	}
-	void FixedUpdate()
+	void Update()
 	{		
 		if(TOUCH_ENABLED && Input.touchCount > 0)
 		{			
@@ -113,6 +113,7 @@ public class ParallaxScrolling : MonoBehaviour
 				if(currentPosition<19.2f)
 				{					
 					TOUCH_ENABLED = false;
+					inertia = 0;
 					if(!swipeLeft)
 					{
 						if(currentPosition>=6.4f)
@@ -153,7 +154,7 @@ public class ParallaxScrolling : MonoBehaviour
 			
 			if(inertia>0)
 			{
-				inertia -= inertialDamping * Time.fixedDeltaTime;
+				inertia -= inertialDamping * Time.deltaTime;
 				if(inertia<0.1f)
 				{
 					inertia = 0;
@@ -161,7 +162,7 @@ public class ParallaxScrolling : MonoBehaviour
 			}
 			else
 			{
-				inertia += inertialDamping * Time.fixedDeltaTime;
+				inertia += inertialDamping * Time.deltaTime;
 				if(inertia > -0.1f)
 				{
 					inertia = 0;

@@ -57,7 +57,7 @@ public class PausePanel : MonoBehaviour {
 	{
 		ResetStuff();
 
-		string timeResult = Mathf.FloorToInt(time / 60f).ToString("00") + ":" + (time % 60).ToString("00");
+		string timeResult = Mathf.FloorToInt(time / 60f).ToString("00") + ":" + Mathf.FloorToInt(time % 60).ToString("00");
 		if(findOrClassic)
 		{
 			txtGoal.text = LocalizationManager.i.GetText("GOAL_FIND") + " ";

@@ -64,6 +64,15 @@ public class ProgressBarTk2d : MonoBehaviour {
 		silverAlive = true;
 		goldAlive = true;
 
+		foreach (Transform minca in new Transform[] { goldMinca, silverMinca, bronzeMinca })
+		{
+			minca.DOKill();
+			minca.gameObject.SetActive(true);
+			minca.localRotation = Quaternion.identity;
+			tk2dSprite spr = minca.GetComponent<tk2dSprite>();
+			spr.color = new Color(spr.color.r, spr.color.g, spr.color.b, 1f);
+		}
+
 		SetProgress(1f);
 
 		bronzeMinca.localPosition = new Vector3(2.83f - bronzeTime / this.bronzeTime * 5.64f + 0.2f, 0);
@@ -126,7 +135,7 @@ public class ProgressBarTk2d : MonoBehaviour {
 
 		temp.DOLocalMoveY (-2, 1.5f);
 		temp.DOLocalRotate (Vector3.forward * 359, 1.5f, RotateMode.FastBeyond360);
-		DOTween.ToAlpha(() => temp.GetComponent<tk2dSprite>().color , x => temp.GetComponent<tk2dSprite>().color = x, 0f, 1.5f).OnComplete(()=>
+		DOTween.ToAlpha(() => temp.GetComponent<tk2dSprite>().color , x => temp.GetComponent<tk2dSprite>().color = x, 0f, 1.5f).SetTarget(temp).OnComplete(()=>
 			{
 				temp.gameObject.SetActive(false);
 			});

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class PuzzleLevelFileHandler : MonoBehaviour
 {
@@ -23,49 +24,49 @@ public class PuzzleLevelFileHandler : MonoBehaviour
 								if (node.Name == "levelName") { 
 										puzzleLevel.levelName = node.InnerText;
 								} else if (node.Name == "goldTime") { 
-										puzzleLevel.goldTime = float.Parse (node.InnerText);
+										puzzleLevel.goldTime = float.Parse (node.InnerText, CultureInfo.InvariantCulture);
 								} else if (node.Name == "silverTime") { 
-										puzzleLevel.silverTime = float.Parse (node.InnerText);
+										puzzleLevel.silverTime = float.Parse (node.InnerText, CultureInfo.InvariantCulture);
 								} else if (node.Name == "bronzeTime") { 
-										puzzleLevel.bronzeTime = float.Parse (node.InnerText);
+										puzzleLevel.bronzeTime = float.Parse (node.InnerText, CultureInfo.InvariantCulture);
 								} else if (node.Name == "failTime") {
-										puzzleLevel.failTime = float.Parse (node.InnerText);
+										puzzleLevel.failTime = float.Parse (node.InnerText, CultureInfo.InvariantCulture);
 								} else if (node.Name == "goldAward") {
 										string[] award = node.InnerText.Split (',');
-										puzzleLevel.goldCoins = float.Parse (award [0]);
-										puzzleLevel.goldReplay = float.Parse (award [1]);
-										puzzleLevel.goldShuffle = float.Parse (award [2]);
-										puzzleLevel.goldHint = float.Parse (award [3]);
-										puzzleLevel.goldDragon = float.Parse (award [4]);
-										puzzleLevel.goldSmoke = float.Parse (award [5]);
-										puzzleLevel.goldLuck = float.Parse (award [6]);
+										puzzleLevel.goldCoins = float.Parse (award [0], CultureInfo.InvariantCulture);
+										puzzleLevel.goldReplay = float.Parse (award [1], CultureInfo.InvariantCulture);
+										puzzleLevel.goldShuffle = float.Parse (award [2], CultureInfo.InvariantCulture);
+										puzzleLevel.goldHint = float.Parse (award [3], CultureInfo.InvariantCulture);
+										puzzleLevel.goldDragon = float.Parse (award [4], CultureInfo.InvariantCulture);
+										puzzleLevel.goldSmoke = float.Parse (award [5], CultureInfo.InvariantCulture);
+										puzzleLevel.goldLuck = float.Parse (award [6], CultureInfo.InvariantCulture);
 								} else if (node.Name == "silverAward") {
 										string[] award = node.InnerText.Split (',');
-										puzzleLevel.silverCoins = float.Parse (award [0]);
-										puzzleLevel.silverReplay = float.Parse (award [1]);
-										puzzleLevel.silverShuffle = float.Parse (award [2]);
-										puzzleLevel.silverHint = float.Parse (award [3]);
-										puzzleLevel.silverDragon = float.Parse (award [4]);
-										puzzleLevel.silverSmoke = float.Parse (award [5]);
-										puzzleLevel.silverLuck = float.Parse (award [6]);
+										puzzleLevel.silverCoins = float.Parse (award [0], CultureInfo.InvariantCulture);
+										puzzleLevel.silverReplay = float.Parse (award [1], CultureInfo.InvariantCulture);
+										puzzleLevel.silverShuffle = float.Parse (award [2], CultureInfo.InvariantCulture);
+										puzzleLevel.silverHint = float.Parse (award [3], CultureInfo.InvariantCulture);
+										puzzleLevel.silverDragon = float.Parse (award [4], CultureInfo.InvariantCulture);
+										puzzleLevel.silverSmoke = float.Parse (award [5], CultureInfo.InvariantCulture);
+										puzzleLevel.silverLuck = float.Parse (award [6], CultureInfo.InvariantCulture);
 								} else if (node.Name == "bronzeAward") {
 										string[] award = node.InnerText.Split (',');
-										puzzleLevel.bronzeCoins = float.Parse (award [0]);
-										puzzleLevel.bronzeReplay = float.Parse (award [1]);
-										puzzleLevel.bronzeShuffle = float.Parse (award [2]);
-										puzzleLevel.bronzeHint = float.Parse (award [3]);
-										puzzleLevel.bronzeDragon = float.Parse (award [4]);
-										puzzleLevel.bronzeSmoke = float.Parse (award [5]);
-										puzzleLevel.bronzeLuck = float.Parse (award [6]);
+										puzzleLevel.bronzeCoins = float.Parse (award [0], CultureInfo.InvariantCulture);
+										puzzleLevel.bronzeReplay = float.Parse (award [1], CultureInfo.InvariantCulture);
+										puzzleLevel.bronzeShuffle = float.Parse (award [2], CultureInfo.InvariantCulture);
+										puzzleLevel.bronzeHint = float.Parse (award [3], CultureInfo.InvariantCulture);
+										puzzleLevel.bronzeDragon = float.Parse (award [4], CultureInfo.InvariantCulture);
+										puzzleLevel.bronzeSmoke = float.Parse (award [5], CultureInfo.InvariantCulture);
+										puzzleLevel.bronzeLuck = float.Parse (award [6], CultureInfo.InvariantCulture);
 								} else if (node.Name == "passAward") {
 										string[] award = node.InnerText.Split (',');
-										puzzleLevel.passCoins = float.Parse (award [0]);
-										puzzleLevel.passReplay = float.Parse (award [1]);
-										puzzleLevel.passShuffle = float.Parse (award [2]);
-										puzzleLevel.passHint = float.Parse (award [3]);
-										puzzleLevel.passDragon = float.Parse (award [4]);
-										puzzleLevel.passSmoke = float.Parse (award [5]);
-										puzzleLevel.passLuck = float.Parse (award [6]);
+										puzzleLevel.passCoins = float.Parse (award [0], CultureInfo.InvariantCulture);
+										puzzleLevel.passReplay = float.Parse (award [1], CultureInfo.InvariantCulture);
+										puzzleLevel.passShuffle = float.Parse (award [2], CultureInfo.InvariantCulture);
+										puzzleLevel.passHint = float.Parse (award [3], CultureInfo.InvariantCulture);
+										puzzleLevel.passDragon = float.Parse (award [4], CultureInfo.InvariantCulture);
+										puzzleLevel.passSmoke = float.Parse (award [5], CultureInfo.InvariantCulture);
+										puzzleLevel.passLuck = float.Parse (award [6], CultureInfo.InvariantCulture);
 								} else if (node.Name == "numberOfTiles") {
 										puzzleLevel.numberOfTiles = int.Parse (node.InnerText);
 								} else if (node.Name == "numberOfReversedTiles") { 
@@ -141,7 +142,7 @@ public class PuzzleLevelFileHandler : MonoBehaviour
 																		tile.column = int.Parse (tileNode.ChildNodes.Item (1).InnerText);
 																		tile.layer = k;
 																		tile.tileValue = tileNode.ChildNodes.Item (3).InnerText;
-																		tile.lockGroup = int.Parse (tileNode.ChildNodes.Item (4).InnerText);
+																		tile.lockGroup = int.Parse (tileNode.ChildNodes.Item (4).InnerText, CultureInfo.InvariantCulture);
 																		switch (tileNode.ChildNodes.Item (5).InnerText) {
 																		case "STANDARD":
 																				tile.type = TileType.STANDARD;
@@ -180,7 +181,7 @@ public class PuzzleLevelFileHandler : MonoBehaviour
 		{
 				if (System.IO.File.Exists (Application.dataPath + "/Resources/Puzzles/" + filename + ".puzzle")) {
 						BinaryFormatter bf = new BinaryFormatter ();
-						System.IO.FileStream file = System.IO.File.Open (Application.dataPath + "/Resources/Puzzles/" + filename + ".puzzle", System.IO.FileMode.Open);
+						using System.IO.FileStream file = System.IO.File.Open (Application.dataPath + "/Resources/Puzzles/" + filename + ".puzzle", System.IO.FileMode.Open);
 						PuzzleLevel pl = (PuzzleLevel)bf.Deserialize (file);
 				
 						file.Close ();

@@ -37,7 +37,7 @@ public class PuzzleTileView : MonoBehaviour
 
 		public void PlaceOnBoard (Action onComplete)
 		{
-				float delay = UnityEngine.Random.Range (0.5f + tileData.layer * 0.3f, 0.75f * (tileData.layer * 0.3f));
+				float delay = UnityEngine.Random.Range (0.5f + tileData.layer * 0.3f, 0.75f + (tileData.layer * 0.3f));
 				float time = UnityEngine.Random.Range (0.4f + tileData.layer * 0.3f, 0.6f + tileData.layer * 0.3f);
 				if (onComplete != null) {
 						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetDelay (tr.DOLocalMove (placementPosition, time), delay), () => {
@@ -168,9 +168,9 @@ public class PuzzleTileView : MonoBehaviour
 				case PuzzleTileAnimation.STOP_SOL_HIGHLIGHT:
 						if (!HIGHLIGHT)
 								return;
-						ShortcutExtensions.DOKill (meshRenderer.material, false);
-						ShortcutExtensions.DOKill (tr, false);
-						ShortcutExtensions.DOKill (symbolSprite, false);
+						ShortcutExtensions.DOKill (meshRenderer.material, true);
+						ShortcutExtensions.DOKill (tr, true);
+						ShortcutExtensions.DOKill (symbolSprite, true);
 						ShortcutExtensions43.DOColor (symbolSprite, Color.white, 0.3f);
 						HIGHLIGHT = false;
 						break;

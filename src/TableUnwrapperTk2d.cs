@@ -36,7 +36,7 @@ public class TableUnwrapperTk2d : MonoBehaviour {
 
 	public void Show(float delay = 0)
 	{
-		DOTween.To(() => sprTable.dimensions, x => sprTable.dimensions = x, new Vector2(unwrappedSize, 90), duration).SetEase(Ease.OutElastic).SetDelay(delay);
+		DOTween.To(() => sprTable.dimensions, x => sprTable.dimensions = x, new Vector2(unwrappedSize, height), duration).SetEase(Ease.OutElastic).SetDelay(delay);
 		leftPart.DOLocalMoveX(-(unwrappedSize/200f), duration).SetEase(Ease.OutElastic).SetDelay(delay);
 		rightPart.DOLocalMoveX((unwrappedSize/200f), duration).SetEase(Ease.OutElastic).SetDelay(delay);
 

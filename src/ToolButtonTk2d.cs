@@ -58,7 +58,7 @@ public class ToolButtonTk2d : MonoBehaviour {
 
 	public void RefreshCount(int count, bool updateCount = false) {
 		if ( count == 0 ){
-			DOTween.Kill ( this );
+			sprActive.transform.DOKill ( true );
 			Deactivate ();
 		} else {
 			if ( !active )

@@ -346,9 +346,9 @@ public class WonPanel : MonoBehaviour
         // The next level should be available
         if (GameManager.selectedLevel % 9 == 0)
         {
-            if (X.i.GetSave().acquiredMedals < GameManager.selectedLevel)
+            if (X.i.GetSave().acquiredMedals < GameManager.selectedLevel || X.i.GetSave().lastUnlockedLevel != GameManager.selectedLevel)
             {
-                // Don't unlock anything, we did not accuired enough medals yet.
+                // Don't unlock anything, we did not accuired enough medals yet or the next level is open already.
             }
             else
             {

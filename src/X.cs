@@ -286,6 +286,7 @@ public class Save {
         PlayerPrefsX.SetIntArray("Save_med", medals.ToArray());
 
         PlayerPrefsX.SetIntArray("Save_oth", other.ToArray());
+        PlayerPrefs.Save();
     }
 
     public void LoadAll() {

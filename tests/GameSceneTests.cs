@@ -104,6 +104,10 @@ public class GameSceneTests : GameTest {
         Finish(level, 190);
         Assert.Equal(10, X.i.GetSave().lastUnlockedLevel);
         Assert.True(MenuManager.unlockLevel);
+        MenuManager.unlockLevel = false;
+        Finish(level, 190);
+        Assert.Equal(10, X.i.GetSave().lastUnlockedLevel);
+        Assert.False(MenuManager.unlockLevel);
     }
 
     [Fact]
@@ -218,6 +222,12 @@ public class GameSceneTests : GameTest {
         Host.Frames(50);
         Assert.True(bar.goldMinca.gameObject.activeSelf);
         Assert.Equal((0f, 1f), (bar.goldMinca.localPosition.y, bar.goldMinca.GetComponent<tk2dSprite>().color.a));
+        bar.SetTimeProgress(61);
+        Host.Frames(10);
+        bar.ResetCounter(180, 120, 60);
+        Host.Frames(50);
+        Assert.True(bar.goldMinca.gameObject.activeSelf);
+        Assert.Equal((0f, 0f, 1f), (bar.goldMinca.localPosition.y, bar.goldMinca.localEulerAngles.z, bar.goldMinca.GetComponent<tk2dSprite>().color.a));
     }
 
     [Fact]
@@ -371,7 +381,7 @@ public class GameSceneTests : GameTest {
 
         var tk = Host.Build<TableUnwrapperTk2d>("TableTk", t => {
             t.startWrapped = true;
-            (t.wrappedSize, t.unwrappedSize, t.height, t.duration) = (50, 300, 90, 0.5f);
+            (t.wrappedSize, t.unwrappedSize, t.height, t.duration) = (50, 300, 60, 0.5f);
         });
         tk.gameObject.SetActive(true);
         Host.Frames(1);
@@ -379,7 +389,7 @@ public class GameSceneTests : GameTest {
         Host.Frames(80);
         Assert.Equal(50f, tk.sprTable.dimensions.x);
         Host.Frames(30);
-        Assert.Equal((300f, 1f, 1.5f), (tk.sprTable.dimensions.x, tk.tableContent.localScale.x, tk.rightPart.localPosition.x));
+        Assert.Equal((new Vector2(300, 60), 1f, 1.5f), (tk.sprTable.dimensions, tk.tableContent.localScale.x, tk.rightPart.localPosition.x));
 
         var bounce = Host.Build<SelectorBounce>("Bounce", b => b.bounceCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
         bounce.gameObject.SetActive(true);

@@ -85,15 +85,15 @@ public class MapTests : GameTest {
     }
 
     [Fact]
-    public void BuyWhileBuyingIsBlockedButShuffle() {
+    public void BuyWhileBuyingIsBlocked() {
         Tutorials(true, true, true);
         X.i.coins = 10000;
         Send("levelPrompt", "BuyHint");
         foreach (var (buy, _, _) in tools) Send("levelPrompt", buy);
         Assert.Equal(1, X.i.hintCount);
         Assert.Equal(0, X.i.undoCount + X.i.luckCount + X.i.smokeCount + X.i.dragonCount);
-        Assert.Equal(1, X.i.shuffleCount);
-        Assert.Equal(10000 - 50 - 1000, X.i.coins);
+        Assert.Equal(0, X.i.shuffleCount);
+        Assert.Equal(10000 - 50, X.i.coins);
         Host.Frames(30);
         Send("levelPrompt", "BuyUndo");
         Assert.Equal(1, X.i.undoCount);
@@ -288,6 +288,10 @@ public class MapTests : GameTest {
         Program.Drag(100, 1900);
         Host.Frames(90);
         Assert.Equal(19.2f, Scroll.transform.localPosition.x, 3);
+        Program.Drag(1000, 100);
+        Program.Drag(0, 1920);
+        Host.Frames(30);
+        Assert.Equal(0f, Scroll.transform.localPosition.x, 3);
     }
 
     [Fact]

@@ -26,6 +26,16 @@ public class ProgressTests : GameTest, IDisposable {
         return path;
     }
 
+    static T InCulture<T>(string name, Func<T> load) {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try {
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            return load();
+        } finally {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void StartWritesDefaultsThenReadsThem() {
         Assert.Equal((1, 1, 0), (PlayerPrefs.GetInt("sounds"), PlayerPrefs.GetInt("music"), PlayerPrefs.GetInt("tileset")));
@@ -169,8 +179,8 @@ public class ProgressTests : GameTest, IDisposable {
 
     [Fact]
     public void LoadXMLReadsEveryAwardLayersAndTileTypes() {
-        string tile(int r, string type) => $"<tile><row>{r}</row><column>4</column><layer>9</layer><value>v{r}</value><lockGroup>{r}</lockGroup><type>{type}</type></tile>";
-        Data("Puzzles/00.xml", "<?xml version=\"1.0\"?><level><goldTime>1</goldTime>" +
+        string tile(int r, string type) => $"<tile><row>{r}</row><column>4</column><layer>9</layer><value>v{r}</value><lockGroup>{r - 1}</lockGroup><type>{type}</type></tile>";
+        Data("Puzzles/00.xml", "<?xml version=\"1.0\"?><level><goldTime>1.5</goldTime>" +
             "<goldAward>1,2,3,4,5,6,7</goldAward><silverAward>11,12,13,14,15,16,17</silverAward>" +
             "<bronzeAward>21,22,23,24,25,26,27</bronzeAward><passAward>31,32,33,34,35,36,37</passAward>" +
             "<numberOfTiles>40</numberOfTiles><numberOfReversedTiles>6</numberOfReversedTiles><numberOfStartingTiles>20</numberOfStartingTiles>" +
@@ -179,7 +189,9 @@ public class ProgressTests : GameTest, IDisposable {
             "<layer>" + tile(0, "REVERSED") + tile(1, "LOCKED") + "</layer>" +
             "<layer>" + tile(2, "UNLOCKING") + tile(3, "IMMOBILE") + tile(4, "STANDARD") + "</layer>" +
             "</layers></pattern></level>");
-        PuzzleLevel l = Files.LoadXML(0);
+        PuzzleLevel l = InCulture("de-DE", () => Files.LoadXML(0));
+        Assert.Equal(1.5f, l.goldTime);
+        Assert.Equal(-1, InCulture("fa-IR", () => Files.LoadXML(0)).pattern.Layers[0].tiles[0].lockGroup);
         Assert.Equal(new[] { 1f, 2, 3, 4, 5, 6, 7, 11, 12, 13, 14, 15, 16, 17, 21, 22, 23, 24, 25, 26, 27, 31, 32, 33, 34, 35, 36, 37 }, new[] {
             l.goldCoins, l.goldReplay, l.goldShuffle, l.goldHint, l.goldDragon, l.goldSmoke, l.goldLuck,
             l.silverCoins, l.silverReplay, l.silverShuffle, l.silverHint, l.silverDragon, l.silverSmoke, l.silverLuck,
@@ -193,7 +205,7 @@ public class ProgressTests : GameTest, IDisposable {
         var tiles = l.pattern.Layers.SelectMany(y => y.tiles).ToList();
         Assert.Equal(new[] { 0, 0, 1, 1, 1 }, tiles.Select(t => t.layer));
         Assert.Equal(new[] { TileType.REVERSED, TileType.LOCKED, TileType.UNLOCKING, TileType.IMMOBILE, TileType.STANDARD }, tiles.Select(t => t.type));
-        Assert.Equal(("v3", 3, 4), (tiles[3].tileValue, tiles[3].lockGroup, tiles[3].column));
+        Assert.Equal(("v3", 2, 4), (tiles[3].tileValue, tiles[3].lockGroup, tiles[3].column));
         Assert.Throws<IndexOutOfRangeException>(() => Files.LoadXML(1));
     }
 

@@ -79,9 +79,16 @@ namespace DG.Tweening {
         public static Tween ToAlpha(Func<Color> getter, Action<Color> setter, float endValue, float duration) =>
             F(null, () => getter().a, a => { var c = getter(); c.a = a; setter(c); }, endValue, duration);
 
-        // Stops the target's tweens without completing them.
-        public static void Kill(object target) {
-            foreach (var tw in tweens) if (tw.target == target) tw.killed = true;
+        // Stops the target's tweens; complete first sets each to its end value and runs its OnComplete.
+        internal static void Kill(object target, bool complete) {
+            foreach (var tw in tweens.ToArray())
+                if (tw.target == target && !tw.killed) {
+                    tw.killed = true;
+                    if (!complete) continue;
+                    tw.begin?.Invoke();
+                    tw.apply(tw.ease(1));
+                    tw.onComplete?.Invoke();
+                }
         }
 
         const float S = 1.70158f, C = 2 * Mathf.PI / 3, N = 7.5625f, D = 2.75f;
@@ -109,6 +116,7 @@ namespace DG.Tweening {
         public static Tween SetEase(this Tween t, AnimationCurve curve) { if (curve != null) t.ease = curve.Evaluate; return t; }
         public static Tween SetDelay(this Tween t, float delay) { t.delay = delay; return t; }
         public static Tween SetLoops(this Tween t, int loops) { t.loops = loops; return t; }
+        public static Tween SetTarget(this Tween t, object target) { t.target = target; return t; }
         public static Tween OnComplete(this Tween t, Action action) { t.onComplete = action; return t; }
     }
 }

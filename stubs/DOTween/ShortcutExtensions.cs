@@ -82,9 +82,8 @@ namespace DG.Tweening {
         public static Tween DOColor(this Material m, Color end, string property, float d) =>
             Make(m, () => m.GetColor(property), v => m.SetColor(property, v), end, d, LC);
 
-        // Stops the target's tweens; src never asks to complete them.
-        public static void DOKill(this Component target, bool complete = false) => Kill(target);
-        public static void DOKill(this Material target, bool complete = false) => Kill(target);
+        public static void DOKill(this Component target, bool complete = false) => Kill(target, complete);
+        public static void DOKill(this Material target, bool complete = false) => Kill(target, complete);
     }
 
     public static class ShortcutExtensions43 {

@@ -22,7 +22,7 @@ namespace UnityEngine {
             for (int i = 0; i < n && !quit; i++) {
                 float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
                 Time.frameCount++;
-                Time.deltaTime = Time.smoothDeltaTime = Time.fixedDeltaTime = dt;
+                Time.deltaTime = Time.smoothDeltaTime = dt;
                 Time.time += dt;
                 Input.BeginFrame();
                 foreach (MonoBehaviour mb in behaviours.ToArray())

@@ -37,7 +37,7 @@ namespace UnityEngine {
     public enum SystemLanguage { English, Slovak, Spanish, Portuguese, Italian, German, French, Chinese, ChineseSimplified, ChineseTraditional, Unknown }
 
     public static class Time {
-        public static float time, deltaTime, smoothDeltaTime, fixedDeltaTime = .02f;
+        public static float time, deltaTime, smoothDeltaTime;
         public static int frameCount;
     }
 

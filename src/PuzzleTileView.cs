@@ -40,11 +40,11 @@ public class PuzzleTileView : MonoBehaviour
 				float delay = UnityEngine.Random.Range (0.5f + tileData.layer * 0.3f, 0.75f + (tileData.layer * 0.3f));
 				float time = UnityEngine.Random.Range (0.4f + tileData.layer * 0.3f, 0.6f + tileData.layer * 0.3f);
 				if (onComplete != null) {
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetDelay (tr.DOLocalMove (placementPosition, time), delay), () => {
+						tr.DOLocalMove (placementPosition, time).SetDelay (delay).OnComplete (() => {
 								onComplete ();
 						});
 				} else {
-						TweenSettingsExtensions.SetDelay (tr.DOLocalMove (placementPosition, time), delay);
+						tr.DOLocalMove (placementPosition, time).SetDelay (delay);
 				}
 		}
 
@@ -84,32 +84,32 @@ public class PuzzleTileView : MonoBehaviour
 								return;
 						}
 						GREY = false;
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_HighlightTexVal", 0.1f);
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_UnselectableTexVal", 0.1f);
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_ColorMix", 0.1f);
-						ShortcutExtensions43.DOColor (symbolSprite, Color.white, 0.1f);
+						meshRenderer.material.DOFloat (0.0f, "_HighlightTexVal", 0.1f);
+						meshRenderer.material.DOFloat (0.0f, "_UnselectableTexVal", 0.1f);
+						meshRenderer.material.DOFloat (0.0f, "_ColorMix", 0.1f);
+						symbolSprite.DOColor (Color.white, 0.1f);
 						if (tileData.type == TileType.REVERSED) {
-								DoAnimation (PuzzleTileAnimation.ROTATE_HIDE, null, null, null);
+								DoAnimation (PuzzleTileAnimation.ROTATE_HIDE);
 								AM.i.PlaySound (S.ROTATE_BACK, 1.0f);
 						}
 						break;
 
 				case PuzzleTileAnimation.DEFAULT_SLOW:
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_HighlightTexVal", 0.3f);
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_UnselectableTexVal", 0.3f);
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_ColorMix", 0.3f);
+						meshRenderer.material.DOFloat (0.0f, "_HighlightTexVal", 0.3f);
+						meshRenderer.material.DOFloat (0.0f, "_UnselectableTexVal", 0.3f);
+						meshRenderer.material.DOFloat (0.0f, "_ColorMix", 0.3f);
 						break;
 
 
 				case PuzzleTileAnimation.SELECT_HIGHLIGHT:
 						ANIMATING = true;
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions.DOFloat (meshRenderer.material, 1.0f, "_HighlightTexVal", 0.2f), Ease.InOutSine), () => {
+						meshRenderer.material.DOFloat (1.0f, "_HighlightTexVal", 0.2f).SetEase (Ease.InOutSine).OnComplete (() => {
 								ANIMATING = false;
 								CheckAnimationPool ();
 						});
 						AM.i.PlaySound (S.TILE_SELECT, 1.0f);
 						if (tileData.type == TileType.REVERSED) {
-								DoAnimation (PuzzleTileAnimation.ROTATE_SHOW, null, null, null);
+								DoAnimation (PuzzleTileAnimation.ROTATE_SHOW);
 								AM.i.PlaySound (S.ROTATE, 1.0f);
 						}
 						break;
@@ -121,26 +121,26 @@ public class PuzzleTileView : MonoBehaviour
 						ANIMATING = true;
 						if (!GREY) {
 								meshRenderer.material.SetColor ("_CustomColor", new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f));
-								TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions.DOFloat (meshRenderer.material, 0.7f, "_ColorMix", 0.2f), Ease.InOutQuad), () => {
-										TweenSettingsExtensions.SetEase (ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_ColorMix", 0.4f), Ease.InOutQuad);
+								meshRenderer.material.DOFloat (0.7f, "_ColorMix", 0.2f).SetEase (Ease.InOutQuad).OnComplete (() => {
+										meshRenderer.material.DOFloat (0.0f, "_ColorMix", 0.4f).SetEase (Ease.InOutQuad);
 								});
 				
-								TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions43.DOColor (symbolSprite, new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f), 0.2f), Ease.InOutQuad), () => {
-										TweenSettingsExtensions.SetEase (ShortcutExtensions43.DOColor (symbolSprite, Color.white, 0.4f), Ease.InOutQuad);
+								symbolSprite.DOColor (new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f), 0.2f).SetEase (Ease.InOutQuad).OnComplete (() => {
+										symbolSprite.DOColor (Color.white, 0.4f).SetEase (Ease.InOutQuad);
 								});
 						} else {
 
-								TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions.DOColor (meshRenderer.material, new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f), "_CustomColor", 0.2f), Ease.InOutQuad), () => {
-										TweenSettingsExtensions.SetEase (ShortcutExtensions.DOColor (meshRenderer.material, Color.grey, "_CustomColor", 0.4f), Ease.InOutQuad);
+								meshRenderer.material.DOColor (new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f), "_CustomColor", 0.2f).SetEase (Ease.InOutQuad).OnComplete (() => {
+										meshRenderer.material.DOColor (Color.grey, "_CustomColor", 0.4f).SetEase (Ease.InOutQuad);
 								});
 
-								TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions43.DOColor (symbolSprite, new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f), 0.2f), Ease.InOutQuad), () => {
-										TweenSettingsExtensions.SetEase (ShortcutExtensions43.DOColor (symbolSprite, Color.grey, 0.4f), Ease.InOutQuad);
+								symbolSprite.DOColor (new Color (200f / 255.0f, 70f / 255.0f, 70f / 255.0f), 0.2f).SetEase (Ease.InOutQuad).OnComplete (() => {
+										symbolSprite.DOColor (Color.grey, 0.4f).SetEase (Ease.InOutQuad);
 								});
 						}
 					
-						TweenSettingsExtensions.SetEase (ShortcutExtensions.DORotate (tr, Vector3.forward * 4.0f, 0.6f, RotateMode.LocalAxisAdd), curve1);
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions.DOScale (tr, tr.localScale.x * 0.95f, 0.6f), curve2), () => {
+						tr.DORotate (Vector3.forward * 4.0f, 0.6f, RotateMode.LocalAxisAdd).SetEase (curve1);
+						tr.DOScale (tr.localScale.x * 0.95f, 0.6f).SetEase (curve2).OnComplete (() => {
 								ANIMATING = false;
 						});
 						break;
@@ -148,19 +148,19 @@ public class PuzzleTileView : MonoBehaviour
 				case PuzzleTileAnimation.SOLUTION_HIGHLIGHT:
 						HIGHLIGHT = true;
 						meshRenderer.material.SetColor ("_CustomColor", green);
-						TweenSettingsExtensions.SetEase (ShortcutExtensions.DOFloat (meshRenderer.material, 1.0f, "_ColorMix", 5.0f), curve1);
-						TweenSettingsExtensions.SetEase (ShortcutExtensions.DOLocalMoveX (tr, tr.localPosition.x - 0.1f, 5.0f), curve1);
-						TweenSettingsExtensions.SetEase (ShortcutExtensions.DOLocalMoveY (tr, tr.localPosition.y + 0.1f, 5.0f), curve1);
-						TweenSettingsExtensions.SetEase (ShortcutExtensions.DOLocalMoveZ (tr, tr.localPosition.z - 1.0f, 5.0f), curve1);
+						meshRenderer.material.DOFloat (1.0f, "_ColorMix", 5.0f).SetEase (curve1);
+						tr.DOLocalMoveX (tr.localPosition.x - 0.1f, 5.0f).SetEase (curve1);
+						tr.DOLocalMoveY (tr.localPosition.y + 0.1f, 5.0f).SetEase (curve1);
+						tr.DOLocalMoveZ (tr.localPosition.z - 1.0f, 5.0f).SetEase (curve1);
 					
 						if (tileData.type == TileType.REVERSED) {
-								DoAnimation (PuzzleTileAnimation.ROTATE_SHOW, null, null, null);
+								DoAnimation (PuzzleTileAnimation.ROTATE_SHOW);
 						}
 					
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (ShortcutExtensions43.DOColor (symbolSprite, green, 5.0f), curve1), () => {
+						symbolSprite.DOColor (green, 5.0f).SetEase (curve1).OnComplete (() => {
 								HIGHLIGHT = false;
 								if (tileData.type == TileType.REVERSED) {
-										DoAnimation (PuzzleTileAnimation.ROTATE_HIDE, null, null, null);
+										DoAnimation (PuzzleTileAnimation.ROTATE_HIDE);
 								}
 						});
 						break;
@@ -168,18 +168,18 @@ public class PuzzleTileView : MonoBehaviour
 				case PuzzleTileAnimation.STOP_SOL_HIGHLIGHT:
 						if (!HIGHLIGHT)
 								return;
-						ShortcutExtensions.DOKill (meshRenderer.material, true);
-						ShortcutExtensions.DOKill (tr, true);
-						ShortcutExtensions.DOKill (symbolSprite, true);
-						ShortcutExtensions43.DOColor (symbolSprite, Color.white, 0.3f);
+						meshRenderer.material.DOKill (true);
+						tr.DOKill (true);
+						symbolSprite.DOKill (true);
+						symbolSprite.DOColor (Color.white, 0.3f);
 						HIGHLIGHT = false;
 						break;
 
 				case PuzzleTileAnimation.GREY:
 						GREY = true;
 						meshRenderer.material.SetColor ("_CustomColor", Color.grey);
-						TweenSettingsExtensions.SetEase (ShortcutExtensions.DOFloat (meshRenderer.material, 1.0f, "_ColorMix", 0.2f), Ease.InOutQuad);
-						TweenSettingsExtensions.SetEase (ShortcutExtensions43.DOColor (symbolSprite, Color.grey, 0.2f), Ease.InOutQuad);
+						meshRenderer.material.DOFloat (1.0f, "_ColorMix", 0.2f).SetEase (Ease.InOutQuad);
+						symbolSprite.DOColor (Color.grey, 0.2f).SetEase (Ease.InOutQuad);
 						break;
 
 				case PuzzleTileAnimation.IMMOBILE:
@@ -189,21 +189,21 @@ public class PuzzleTileView : MonoBehaviour
 				case PuzzleTileAnimation.ROTATE_SHOW:
 						if (content.localEulerAngles.y == 0.0f)
 								return;
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (tr.DOLocalMoveZ (tr.localPosition.z - 0.5f, 0.1f), Ease.InOutQuad), () => {
-								TweenSettingsExtensions.SetEase (tr.DOLocalMoveZ (tr.localPosition.z + 0.5f, 0.1f), Ease.InOutQuad);
+						tr.DOLocalMoveZ (tr.localPosition.z - 0.5f, 0.1f).SetEase (Ease.InOutQuad).OnComplete (() => {
+								tr.DOLocalMoveZ (tr.localPosition.z + 0.5f, 0.1f).SetEase (Ease.InOutQuad);
 						});
-						ShortcutExtensions.DOLocalRotate (content, Vector3.zero, 0.2f, RotateMode.Fast);
-						ShortcutExtensions.DOFloat (meshRenderer.material, 1.0f, "_ReversedHorizontalAngle", 0.2f);
+						content.DOLocalRotate (Vector3.zero, 0.2f, RotateMode.Fast);
+						meshRenderer.material.DOFloat (1.0f, "_ReversedHorizontalAngle", 0.2f);
 						break;
 
 				case PuzzleTileAnimation.ROTATE_HIDE:
 						if (content.localEulerAngles.y == 180.0f)
 								return;
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetEase (tr.DOLocalMoveZ (tr.localPosition.z - 0.5f, 0.1f), Ease.InOutQuad), () => {
-								TweenSettingsExtensions.SetEase (tr.DOLocalMoveZ (tr.localPosition.z + 0.5f, 0.1f), Ease.InOutQuad);
+						tr.DOLocalMoveZ (tr.localPosition.z - 0.5f, 0.1f).SetEase (Ease.InOutQuad).OnComplete (() => {
+								tr.DOLocalMoveZ (tr.localPosition.z + 0.5f, 0.1f).SetEase (Ease.InOutQuad);
 						});
-						ShortcutExtensions.DOLocalRotate (content, new Vector3 (0.0f, 180.0f, 0.0f), 0.2f, RotateMode.Fast);
-						ShortcutExtensions.DOFloat (meshRenderer.material, -1.0f, "_ReversedHorizontalAngle", 0.2f);
+						content.DOLocalRotate (new Vector3 (0.0f, 180.0f, 0.0f), 0.2f, RotateMode.Fast);
+						meshRenderer.material.DOFloat (-1.0f, "_ReversedHorizontalAngle", 0.2f);
 						break;
 
 				case PuzzleTileAnimation.LOCK_TILE:
@@ -226,14 +226,14 @@ public class PuzzleTileView : MonoBehaviour
 						burned = true;
 						meshRenderer.material.SetColor ("_CustomColor", new Color (63 / 255.0f, 43 / 255.0f, 27 / 255.0f));
 
-						ShortcutExtensions43.DOColor (symbolSprite, new Color (63 / 255.0f, 43 / 255.0f, 27 / 255.0f), 2.5f);
-						TweenSettingsExtensions.OnComplete (ShortcutExtensions43.DOFade (symbolSprite, 0.0f, 0.75f), () => {
+						symbolSprite.DOColor (new Color (63 / 255.0f, 43 / 255.0f, 27 / 255.0f), 2.5f);
+						symbolSprite.DOFade (0.0f, 0.75f).OnComplete (() => {
 								symbolSprite.gameObject.SetActive (false);
 						});
-						ShortcutExtensions43.DOFade (sprShadow, 0.0f, 2.0f);
+						sprShadow.DOFade (0.0f, 2.0f);
 
-						ShortcutExtensions.DOFloat (meshRenderer.material, 1.0f, "_ColorMix", 2.5f);
-						TweenSettingsExtensions.OnComplete (TweenSettingsExtensions.SetDelay (ShortcutExtensions.DOFloat (meshRenderer.material, 1, "_Level", 1.5f), 0.8f), () => {
+						meshRenderer.material.DOFloat (1.0f, "_ColorMix", 2.5f);
+						meshRenderer.material.DOFloat (1, "_Level", 1.5f).SetDelay (0.8f).OnComplete (() => {
 								tr.localScale = Vector3.zero;
 								symbolSprite.gameObject.SetActive (true);
 						});
@@ -246,25 +246,25 @@ public class PuzzleTileView : MonoBehaviour
 						meshRenderer.material.SetFloat ("_HighlightTexVal", 0.0f);
 						meshRenderer.material.SetFloat ("_UnselectableTexVal", 0.0f);
 
-						ShortcutExtensions43.DOColor (symbolSprite, new Color (1f, 1.0f, 1f, 0.0f), 2.5f);	
-						TweenSettingsExtensions.SetDelay (ShortcutExtensions43.DOFade (symbolSprite, 1.0f, 0.75f), 1.75f);
-						TweenSettingsExtensions.SetDelay (ShortcutExtensions43.DOFade (sprShadow, 1.0f, 2.0f), 0.5f);
+						symbolSprite.DOColor (new Color (1f, 1.0f, 1f, 0.0f), 2.5f);	
+						symbolSprite.DOFade (1.0f, 0.75f).SetDelay (1.75f);
+						sprShadow.DOFade (1.0f, 2.0f).SetDelay (0.5f);
 
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_ColorMix", 2.5f);
-						ShortcutExtensions.DOFloat (meshRenderer.material, 0.0f, "_Level", 1.5f);
+						meshRenderer.material.DOFloat (0.0f, "_ColorMix", 2.5f);
+						meshRenderer.material.DOFloat (0.0f, "_Level", 1.5f);
 						break;
 				}
 		}
 
 		public void SetLayerColorStrength (float str)
 		{
-				ShortcutExtensions.DOFloat (meshRenderer.material, str, "_LayerColorVal", 0.15f);
+				meshRenderer.material.DOFloat (str, "_LayerColorVal", 0.15f);
 		}
 
 		void CheckAnimationPool ()
 		{
 				if (_animPool != PuzzleTileAnimation.NONE) {
-						DoAnimation (_animPool, null, null, null);
+						DoAnimation (_animPool);
 						_animPool = PuzzleTileAnimation.NONE;
 				}
 		}

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
+using TMPro;
 
 public class WonPanel : MonoBehaviour
 {
@@ -22,24 +23,24 @@ public class WonPanel : MonoBehaviour
     [Header("Left panel")]
     public tk2dSprite sprCoinBig;
     public Animator animCoinBig;
-    public TMPro.TextMeshPro txtMedal;
-    public TMPro.TextMeshPro txtTime;
-    public TMPro.TextMeshPro txtScore;
-    public TMPro.TextMeshPro txtNext;
+    public TextMeshPro txtMedal;
+    public TextMeshPro txtTime;
+    public TextMeshPro txtScore;
+    public TextMeshPro txtNext;
 
     [Header("Right panel")]
-    public TMPro.TextMeshPro txtAwardsTitle;
+    public TextMeshPro txtAwardsTitle;
     public GameObject awardsReceived;
     public GameObject awardsNotReceived;
     [Space]
-    public TMPro.TextMeshPro txtNoAwards;
-    public TMPro.TextMeshPro txtCoins;
-    public TMPro.TextMeshPro txtHint;
-    public TMPro.TextMeshPro txtUndo;
-    public TMPro.TextMeshPro txtLuck;
-    public TMPro.TextMeshPro txtSmoke;
-    public TMPro.TextMeshPro txtShuffle;
-    public TMPro.TextMeshPro txtDragon;
+    public TextMeshPro txtNoAwards;
+    public TextMeshPro txtCoins;
+    public TextMeshPro txtHint;
+    public TextMeshPro txtUndo;
+    public TextMeshPro txtLuck;
+    public TextMeshPro txtSmoke;
+    public TextMeshPro txtShuffle;
+    public TextMeshPro txtDragon;
     [Space]
     public tk2dSprite sprAwardsCoins;
     public tk2dSprite sprAwardsHint;
@@ -59,8 +60,8 @@ public class WonPanel : MonoBehaviour
 
     [Header("Rate us")]
     public Transform rateUsPanel;
-    public TMPro.TextMeshPro txtRateUs;
-    public TMPro.TextMeshPro txtLikeIt;
+    public TextMeshPro txtRateUs;
+    public TextMeshPro txtLikeIt;
     public GameObject[] rateUsVisibleStars;
 
     //Cached stuff
@@ -105,9 +106,9 @@ public class WonPanel : MonoBehaviour
     public void SetLevelInformations(PuzzleLevel level, OneSave save, float time, int score)
     {
         string durationTime;
-        bool[] arr = new bool[] { false, false, false };
+        bool[] newMedals = new bool[] { false, false, false };
 
-        OneSave tmp = new OneSave(save);
+        OneSave levelSave = new OneSave(save);
         this.medal = 0;
 
         if (time < level.goldTime)                          // GOLD MEDAL                   
@@ -131,34 +132,34 @@ public class WonPanel : MonoBehaviour
         txtRateUs.text = LocalizationManager.i.GetText("RATE_US");
         txtLikeIt.text = LocalizationManager.i.GetText("GIVE_US_STARS");
 
-        switch (tmp.medal)
+        switch (levelSave.medal)
         {
             case 0:  // NO MEDAL WAS ACQUIRED BEFORE
                 if (medal == 0)
                 {
                     durationTime = ((int)(level.bronzeTime / 60f)).ToString("00") + ":" + ((int)(level.bronzeTime % 60f)).ToString("00");
-                    string tmp1 = LocalizationManager.i.GetText("MORE_AWARDS_1");
-                    if (tmp1.Contains("[xx:xx]"))
+                    string moreAwards = LocalizationManager.i.GetText("MORE_AWARDS_1");
+                    if (moreAwards.Contains("[xx:xx]"))
                     {
-                        tmp1 = tmp1.Replace("[xx:xx]", durationTime);
-                        tmp1 = tmp1 + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
-                        txtNoAwards.text = tmp1;
+                        moreAwards = moreAwards.Replace("[xx:xx]", durationTime);
+                        moreAwards = moreAwards + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
+                        txtNoAwards.text = moreAwards;
                     }
                     else
                     {
-                        txtNoAwards.text = tmp1 + " " + durationTime + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
+                        txtNoAwards.text = moreAwards + " " + durationTime + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
                     }
                 }
                 else
                 {
-                    arr[medal - 1] = true;
+                    newMedals[medal - 1] = true;
                     if (medal == 2)
                     {
-                        arr[0] = true;
+                        newMedals[0] = true;
                     }
                     else if (medal == 3)
                     {
-                        arr[0] = arr[1] = true;
+                        newMedals[0] = newMedals[1] = true;
                     }
                 }
                 break;
@@ -166,27 +167,27 @@ public class WonPanel : MonoBehaviour
             case 1: // ONLY BRONZE WAS ACQUIRED BEFORE
                 if (medal > 1)
                 {
-                    arr[1] = true;
+                    newMedals[1] = true;
 
                     if (medal == 3)
                     {
-                        arr[2] = true;
+                        newMedals[2] = true;
                     }
                 }
 
                 if (medal <= 1)   // not received anything new
                 {
                     durationTime = ((int)(level.silverTime / 60f)).ToString("00") + ":" + ((int)(level.silverTime % 60f)).ToString("00");
-                    string tmp1 = LocalizationManager.i.GetText("MORE_AWARDS_1");
-                    if (tmp1.Contains("[xx:xx]"))
+                    string moreAwards = LocalizationManager.i.GetText("MORE_AWARDS_1");
+                    if (moreAwards.Contains("[xx:xx]"))
                     {
-                        tmp1 = tmp1.Replace("[xx:xx]", durationTime);
-                        tmp1 = tmp1 + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
-                        txtNoAwards.text = tmp1;
+                        moreAwards = moreAwards.Replace("[xx:xx]", durationTime);
+                        moreAwards = moreAwards + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
+                        txtNoAwards.text = moreAwards;
                     }
                     else
                     {
-                        txtNoAwards.text = tmp1 + " " + durationTime + " " + LocalizationManager.i.GetText("MORE_AWARDS_2"); ;
+                        txtNoAwards.text = moreAwards + " " + durationTime + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
                     }
                 }
                 break;
@@ -194,22 +195,22 @@ public class WonPanel : MonoBehaviour
             case 2: // SILVER + BRONZE WAS ACQUIRED BEFORE
                 if(medal > 2)
                 {
-                    arr[2] = true;
+                    newMedals[2] = true;
                 }
 
                 if (medal <= 2)
                 {
                     durationTime = ((int)(level.goldTime / 60f)).ToString("00") + ":" + ((int)(level.goldTime % 60f)).ToString("00");
-                    string tmp1 = LocalizationManager.i.GetText("MORE_AWARDS_1");
-                    if (tmp1.Contains("[xx:xx]"))
+                    string moreAwards = LocalizationManager.i.GetText("MORE_AWARDS_1");
+                    if (moreAwards.Contains("[xx:xx]"))
                     {
-                        tmp1 = tmp1.Replace("[xx:xx]", durationTime);
-                        tmp1 = tmp1 + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
-                        txtNoAwards.text = tmp1;
+                        moreAwards = moreAwards.Replace("[xx:xx]", durationTime);
+                        moreAwards = moreAwards + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
+                        txtNoAwards.text = moreAwards;
                     }
                     else
                     {
-                        txtNoAwards.text = tmp1 + " " + durationTime + " " + LocalizationManager.i.GetText("MORE_AWARDS_2"); ;
+                        txtNoAwards.text = moreAwards + " " + durationTime + " " + LocalizationManager.i.GetText("MORE_AWARDS_2");
                     }
                 }
                 break;
@@ -220,7 +221,7 @@ public class WonPanel : MonoBehaviour
                 break;
         }
 
-        if (!arr[0] && !arr[1] && !arr[2])
+        if (!newMedals[0] && !newMedals[1] && !newMedals[2])
         {
             awardsNotReceived.SetActive(true);
             awardsReceived.SetActive(false);
@@ -231,7 +232,7 @@ public class WonPanel : MonoBehaviour
             txtAwardsTitle.text = LocalizationManager.i.GetText("AWARDS");
             awardsNotReceived.SetActive(false);
             awardsReceived.SetActive(true);
-            if (arr[0])
+            if (newMedals[0])
             {
                 coin += (int)level.bronzeCoins;
                 hint += (int)level.bronzeHint;
@@ -242,7 +243,7 @@ public class WonPanel : MonoBehaviour
                 dragon += (int)level.bronzeDragon;
             }
 
-            if (arr[1])
+            if (newMedals[1])
             {
                 coin += (int)level.silverCoins;
                 hint += (int)level.silverHint;
@@ -253,7 +254,7 @@ public class WonPanel : MonoBehaviour
                 dragon += (int)level.silverDragon;
             }
 
-            if (arr[2])
+            if (newMedals[2])
             {
                 coin += (int)level.goldCoins;
                 hint += (int)level.goldHint;
@@ -337,10 +338,10 @@ public class WonPanel : MonoBehaviour
         txtScore.text = LocalizationManager.i.GetText("RES_SCORE") + " " + score;
 
         // Save into X class
-        tmp.levelTime = (Mathf.RoundToInt(time) < tmp.levelTime || tmp.levelTime == 0) ? Mathf.RoundToInt(time) : tmp.levelTime;
-        tmp.medal = (medal > tmp.medal) ? medal : tmp.medal;
-        tmp.score = (score > tmp.score) ? score : tmp.score;
-        X.i.SaveLevel(tmp);
+        levelSave.levelTime = (Mathf.RoundToInt(time) < levelSave.levelTime || levelSave.levelTime == 0) ? Mathf.RoundToInt(time) : levelSave.levelTime;
+        levelSave.medal = (medal > levelSave.medal) ? medal : levelSave.medal;
+        levelSave.score = (score > levelSave.score) ? score : levelSave.score;
+        X.i.SaveLevel(levelSave);
         X.i.SaveTools();
 
         // The next level should be available
@@ -423,7 +424,7 @@ public class WonPanel : MonoBehaviour
                     case 0:
                         animCoinBig.SetTrigger("nomedals");
                         break;
-                };
+                }
 
                 wholePanel.DOShakePosition(0.15f, 0.2f, 50, 90f, false, false);
                 DOTween.ToAlpha(() => txtMedal.color, x => { txtMedal.color = x; }, 1f, 0.25f).SetDelay(0.15f);
@@ -636,7 +637,7 @@ public class WonPanel : MonoBehaviour
         });
     }
 
-    IEnumerator CountText(TMPro.TextMeshPro textComponent, int oldValue, int finalValue, float time)
+    IEnumerator CountText(TextMeshPro textComponent, int oldValue, int finalValue, float time)
     {
         textComponent.text = ("+" + oldValue);
 
@@ -712,14 +713,14 @@ public class WonPanel : MonoBehaviour
             rateUsVisibleStars[i].SetActive(true);
             if (i == stars - 1)
             {
-                rateUsVisibleStars[i].transform.DOScale(Vector3.one, time).SetDelay((float)i * time).SetEase(Ease.OutBack).OnComplete(() =>
+                rateUsVisibleStars[i].transform.DOScale(Vector3.one, time).SetDelay(i * time).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     StarsFinished((stars <= 3) ? false : true);
                 });
             }
             else
             {
-                rateUsVisibleStars[i].transform.DOScale(Vector3.one, time).SetDelay((float)i * time).SetEase(Ease.OutBack);
+                rateUsVisibleStars[i].transform.DOScale(Vector3.one, time).SetDelay(i * time).SetEase(Ease.OutBack);
             }
         }
     }

@@ -110,9 +110,7 @@ public class LevelPrompt : MonoBehaviour
 
                 if (txtGoal.text.Contains("[xx:xx]"))
                 {
-                    string strTemp = txtGoal.text;
-                    strTemp = strTemp.Replace("[xx:xx]", timeText);
-                    txtGoal.text = strTemp;
+                    txtGoal.text = txtGoal.text.Replace("[xx:xx]", timeText);
                     txtGoal.text = txtGoal.text + " " + LocalizationManager.i.GetText("GOAL_BRONZE");
                 }
                 else
@@ -125,9 +123,7 @@ public class LevelPrompt : MonoBehaviour
 
                 if (txtGoal.text.Contains("[xx:xx]"))
                 {
-                    string strTemp = txtGoal.text;
-                    strTemp = strTemp.Replace("[xx:xx]", timeText);
-                    txtGoal.text = strTemp;
+                    txtGoal.text = txtGoal.text.Replace("[xx:xx]", timeText);
                     txtGoal.text = txtGoal.text + " " + LocalizationManager.i.GetText("GOAL_SILVER");
                 }
                 else
@@ -140,9 +136,7 @@ public class LevelPrompt : MonoBehaviour
 
                 if (txtGoal.text.Contains("[xx:xx]"))
                 {
-                    string strTemp = txtGoal.text;
-                    strTemp = strTemp.Replace("[xx:xx]", timeText);
-                    txtGoal.text = strTemp;
+                    txtGoal.text = txtGoal.text.Replace("[xx:xx]", timeText);
                     txtGoal.text = txtGoal.text + " " + LocalizationManager.i.GetText("GOAL_GOLD");
                 }
                 else
@@ -155,9 +149,7 @@ public class LevelPrompt : MonoBehaviour
 
                 if (txtGoal.text.Contains("[xx:xx]"))
                 {
-                    string strTemp = txtGoal.text;
-                    strTemp = strTemp.Replace("[xx:xx]", timeText);
-                    txtGoal.text = strTemp;
+                    txtGoal.text = txtGoal.text.Replace("[xx:xx]", timeText);
                     txtGoal.text = txtGoal.text + " " + LocalizationManager.i.GetText("GOAL_BEST");
                 }
                 else
@@ -235,9 +227,9 @@ public class LevelPrompt : MonoBehaviour
         fullscreenBlocker.SetActive(true);
         gameObject.SetActive(true);
         
-        sprFullOverlay.color = new Color(.023529412f, .09019608f, .023529412f, 0);
+        sprFullOverlay.color = new Color(6f / 255f, 23f / 255f, 6f / 255f, 0);
         sprFullOverlay.gameObject.SetActive(true);
-        DOTween.ToAlpha(() => sprFullOverlay.color, x => sprFullOverlay.color = x, .78431374f, .4f);
+        DOTween.ToAlpha(() => sprFullOverlay.color, x => sprFullOverlay.color = x, 200f / 255f, .4f);
 
         wholePanel.DOLocalMoveY(0, .35f).SetEase(Ease.OutBack).OnComplete(() =>
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Xml;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Collections.Generic;
 using System.Globalization;
 
 public class PuzzleLevelFileHandler : MonoBehaviour
@@ -191,6 +190,4 @@ public class PuzzleLevelFileHandler : MonoBehaviour
 						return null;
 				}
 		}
-
-		static Dictionary<string, int> gs;
 }
